@@ -1,37 +1,32 @@
 namespace MVVMVideoPlayer_Test.wsVideos {
     
     
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.Runtime.Serialization.CollectionDataContractAttribute(Name="ArrayOfString", Namespace="http://videoservice.example/", ItemName="string")]
     public class ArrayOfString : System.Collections.ObjectModel.ObservableCollection<string> {
     }
     
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetVideosRequest {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Name="GetVideos", Namespace="http://videoservice.example/", Order=0)]
-        public MVVMVideoPlayer_Test.wsVideos.GetVideosRequestBody Body;
+        public GetVideosRequestBody Body;
     }
     
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.Runtime.Serialization.DataContractAttribute()]
     public partial class GetVideosRequestBody {
     }
     
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
     public partial class GetVideosResponse {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Name="GetVideosResponse", Namespace="http://videoservice.example/", Order=0)]
-        public MVVMVideoPlayer_Test.wsVideos.GetVideosResponseBody Body;
+        public GetVideosResponseBody Body;
     }
     
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.Runtime.Serialization.DataContractAttribute(Namespace="http://videoservice.example/")]
     public partial class GetVideosResponseBody {
         
         [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=0)]
-        public MVVMVideoPlayer_Test.wsVideos.ArrayOfString GetVideosResult;
+        public ArrayOfString GetVideosResult;
     }
 }

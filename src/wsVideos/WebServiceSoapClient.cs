@@ -1,7 +1,6 @@
 namespace MVVMVideoPlayer_Test.wsVideos {
     
     
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
     public partial class GetVideosCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -11,16 +10,15 @@ namespace MVVMVideoPlayer_Test.wsVideos {
             this.results = results;
         }
         
-        public MVVMVideoPlayer_Test.wsVideos.ArrayOfString Result {
+        public ArrayOfString Result {
             get {
                 base.RaiseExceptionIfNecessary();
-                return ((MVVMVideoPlayer_Test.wsVideos.ArrayOfString)(this.results[0]));
+                return ((ArrayOfString)(this.results[0]));
             }
         }
     }
     
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    public partial class WebServiceSoapClient : System.ServiceModel.ClientBase<MVVMVideoPlayer_Test.wsVideos.WebServiceSoap>, MVVMVideoPlayer_Test.wsVideos.WebServiceSoap {
+    public partial class WebServiceSoapClient : System.ServiceModel.ClientBase<WebServiceSoap>, WebServiceSoap {
         
         /// <summary>
         /// The service is WebService.asmx at the root of the site that the XAP came from.
@@ -31,22 +29,22 @@ namespace MVVMVideoPlayer_Test.wsVideos {
         
         public event System.EventHandler<GetVideosCompletedEventArgs> GetVideosCompleted;
         
-        System.IAsyncResult MVVMVideoPlayer_Test.wsVideos.WebServiceSoap.BeginGetVideos(MVVMVideoPlayer_Test.wsVideos.GetVideosRequest request, System.AsyncCallback callback, object asyncState) {
+        System.IAsyncResult WebServiceSoap.BeginGetVideos(GetVideosRequest request, System.AsyncCallback callback, object asyncState) {
             return base.Channel.BeginGetVideos(request, callback, asyncState);
         }
         
-        MVVMVideoPlayer_Test.wsVideos.GetVideosResponse MVVMVideoPlayer_Test.wsVideos.WebServiceSoap.EndGetVideos(System.IAsyncResult result) {
+        GetVideosResponse WebServiceSoap.EndGetVideos(System.IAsyncResult result) {
             return base.Channel.EndGetVideos(result);
         }
         
         private System.IAsyncResult OnBeginGetVideos(object[] inValues, System.AsyncCallback callback, object asyncState) {
-            MVVMVideoPlayer_Test.wsVideos.GetVideosRequest inValue = new MVVMVideoPlayer_Test.wsVideos.GetVideosRequest();
-            inValue.Body = new MVVMVideoPlayer_Test.wsVideos.GetVideosRequestBody();
-            return ((MVVMVideoPlayer_Test.wsVideos.WebServiceSoap)(this)).BeginGetVideos(inValue, callback, asyncState);
+            GetVideosRequest inValue = new GetVideosRequest();
+            inValue.Body = new GetVideosRequestBody();
+            return ((WebServiceSoap)(this)).BeginGetVideos(inValue, callback, asyncState);
         }
         
         private object[] OnEndGetVideos(System.IAsyncResult result) {
-            MVVMVideoPlayer_Test.wsVideos.GetVideosResponse retVal = ((MVVMVideoPlayer_Test.wsVideos.WebServiceSoap)(this)).EndGetVideos(result);
+            GetVideosResponse retVal = ((WebServiceSoap)(this)).EndGetVideos(result);
             return new object[] {
                     retVal.Body.GetVideosResult};
         }

@@ -114,32 +114,22 @@ namespace System.Windows.Controls
         }
 
         /// <summary>
-        /// Walks the MP4 boxes from start to the movie header ('moov', then 'mvhd') and reads its
-        /// timescale and duration.
+        /// Walks the MP4 boxes into 'moov' to its movie header, 'mvhd', whose duration is counted
+        /// in timescale units.
         /// </summary>
-        private static TimeSpan ReadDuration(byte[] data, int start)
+        private static TimeSpan ReadDuration(byte[] data, int at)
         {
-            int at = start;
             while (at + 8 <= data.Length)
             {
-                long size = BinaryPrimitives.ReadUInt32BigEndian(data.AsSpan(at));
                 string type = Encoding.ASCII.GetString(data, at + 4, 4);
-                if (type == "moov")
-                {
-                    return ReadDuration(data, at + 8);
-                }
                 if (type == "mvhd")
                 {
-                    bool version1 = data[at + 8] == 1;
-                    int scaleAt = at + (version1 ? 28 : 20);
-                    double timescale = BinaryPrimitives.ReadUInt32BigEndian(data.AsSpan(scaleAt));
-                    double duration = version1 ? BinaryPrimitives.ReadUInt64BigEndian(data.AsSpan(scaleAt + 4)) : BinaryPrimitives.ReadUInt32BigEndian(data.AsSpan(scaleAt + 4));
-                    return TimeSpan.FromSeconds(duration / timescale);
+                    Span<byte> header = data.AsSpan(at + (data[at + 8] == 1 ? 28 : 20));
+                    double duration = data[at + 8] == 1 ? BinaryPrimitives.ReadUInt64BigEndian(header.Slice(4)) : BinaryPrimitives.ReadUInt32BigEndian(header.Slice(4));
+                    return TimeSpan.FromSeconds(duration / BinaryPrimitives.ReadUInt32BigEndian(header));
                 }
-                if (size == 1)
-                {
-                    size = (long)BinaryPrimitives.ReadUInt64BigEndian(data.AsSpan(at + 8));
-                }
+                long size = BinaryPrimitives.ReadUInt32BigEndian(data.AsSpan(at));
+                size = type == "moov" ? 8 : size == 1 ? (long)BinaryPrimitives.ReadUInt64BigEndian(data.AsSpan(at + 8)) : size;
                 if (size < 8)
                 {
                     break;

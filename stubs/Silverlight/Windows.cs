@@ -68,6 +68,17 @@ namespace System.Windows
     {
         public Visibility Visibility { get; set; }
         public event MouseButtonEventHandler MouseLeftButtonDown;
+
+        /// <summary>
+        /// What the plug-in does on a left click at a point of this element.
+        /// </summary>
+        public virtual void Click(Point position)
+        {
+            if (MouseLeftButtonDown != null)
+            {
+                MouseLeftButtonDown(this, new MouseButtonEventArgs(position));
+            }
+        }
     }
 
     /// <summary>
@@ -75,6 +86,7 @@ namespace System.Windows
     /// </summary>
     public class FrameworkElement : UIElement
     {
+        public object DataContext { get; set; }
         public double Width { get; set; }
         public double ActualWidth
         {
