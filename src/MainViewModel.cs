@@ -127,6 +127,11 @@ namespace MVVMVideoPlayer_Test
         }
         private void Seek(double percentComplete)
         {
+            // Before the first MediaOpened there is no element to seek, so the click does nothing.
+            if (MyMediaElement == null)
+            {
+                return;
+            }
             _Rewinding = _Forwarding = false;
             _InrementalValue = 3;
             TimeSpan totalDuration = MyMediaElement.NaturalDuration.TimeSpan;

@@ -103,6 +103,7 @@ namespace Tests
                 bool replied = false;
                 player.UI.Invoke(() => SilverlightVideos.GetVideos().Subscribe(p => replied = true));
                 WaitFor(p => replied);
+                player.Run("seek 100");
                 Check(p =>
                 {
                     Assert.Empty(p.VideoList.ItemsSource);
