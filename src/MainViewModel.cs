@@ -80,8 +80,7 @@ namespace MVVMVideoPlayer_Test
         /// </summary>
         public void MediaOpened(object param)
         {
-            MediaElement e = (MediaElement)param;
-            MyMediaElement = e;
+            MyMediaElement = (MediaElement)param;
 
             TotalDurationProperty = MyMediaElement.NaturalDuration.TimeSpan.TotalSeconds;
 
