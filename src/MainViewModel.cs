@@ -477,7 +477,7 @@ namespace MVVMVideoPlayer_Test
             }
             // Minutes are the floor of the total minutes, so they can exceed 59. For example, 75
             // min 3 s is shown as "75:03".
-            this.CurrentProgressProperty = string.Format("{0}:{1} / {2}:{3}", new Object[] { Math.Floor(MyMediaElement.Position.TotalMinutes).ToString("00"), MyMediaElement.Position.Seconds.ToString("00"), Math.Floor(MyMediaElement.NaturalDuration.TimeSpan.TotalMinutes).ToString("00"), MyMediaElement.NaturalDuration.TimeSpan.Seconds.ToString("00") });
+            this.CurrentProgressProperty = string.Format("{0}:{1} / {2}:{3}", Math.Floor(MyMediaElement.Position.TotalMinutes).ToString("00"), MyMediaElement.Position.Seconds.ToString("00"), Math.Floor(MyMediaElement.NaturalDuration.TimeSpan.TotalMinutes).ToString("00"), MyMediaElement.NaturalDuration.TimeSpan.Seconds.ToString("00"));
             this.CurrentPositionProperty = MyMediaElement.Position.TotalSeconds;
             this.MediaBufferingProperty = MyMediaElement.CurrentState == MediaElementState.Buffering;
             // BufferingProgress runs from 0 to 1. The "##" format shows 0.42 as "42" and shows 0
