@@ -619,7 +619,7 @@ namespace MVVMVideoPlayer_Test
             //Easier way to get hosting location of the XAP
             //http://stackoverflow.com/questions/4026404/silverlight-app-getting-web-site-address-from-xap
             var XAP = "/ClientBin/MVVMVideoPlayer_Test.xap";
-            var urlBase = ((System.Windows.Application.Current.Host.Source).AbsoluteUri).Replace(XAP, "");
+            var urlBase = Application.Current.Host.Source.AbsoluteUri.Replace(XAP, "");
             //Get the Default Video Folder
             var DefaultVideoFolder = "Video";
 
