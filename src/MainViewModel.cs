@@ -22,7 +22,7 @@ namespace MVVMVideoPlayer_Test
         private DispatcherTimer progressTimer;
         /// <summary>
         /// Only one of these is true at a time. While either is set, the progress timer moves the
-        /// position by _InrementalValue seconds on each one-second tick instead of letting playback
+        /// position by _IncrementalValue seconds on each one-second tick instead of letting playback
         /// run.
         /// </summary>
         private bool _Rewinding = false, _Forwarding = false;
@@ -30,7 +30,7 @@ namespace MVVMVideoPlayer_Test
         /// Seconds per tick for rewind and forward. Every press adds 1, so the first press moves 4
         /// s per tick. Any play, stop, seek, new video or buffering puts it back to 3.
         /// </summary>
-        private double _InrementalValue = 3;
+        private double _IncrementalValue = 3;
         private int _SelectedVideoInListProperty = -1;
         #endregion
 
@@ -132,7 +132,7 @@ namespace MVVMVideoPlayer_Test
                 return;
             }
             _Rewinding = _Forwarding = false;
-            _InrementalValue = 3;
+            _IncrementalValue = 3;
             TimeSpan totalDuration = MyMediaElement.NaturalDuration.TimeSpan;
             // The value is truncated to whole seconds, because the position is built from an int
             // second count.
@@ -155,7 +155,7 @@ namespace MVVMVideoPlayer_Test
         public void PlayVideo(object param)
         {
             _Rewinding = _Forwarding = false;
-            _InrementalValue = 3;
+            _IncrementalValue = 3;
             MyMediaElement.Play();
             progressTimer.Start();
         }
@@ -183,7 +183,7 @@ namespace MVVMVideoPlayer_Test
         public void StopVideo(object param)
         {
             _Rewinding = _Forwarding = false;
-            _InrementalValue = 3;
+            _IncrementalValue = 3;
             MyMediaElement.Stop();
             progressTimer.Stop();
             SetCurrentPosition();
@@ -238,7 +238,7 @@ namespace MVVMVideoPlayer_Test
             bool b = false;
             // Evaluating this CanExecute also cancels any rewind or forward that is running.
             _Rewinding = _Forwarding = false;
-            _InrementalValue = 3;
+            _IncrementalValue = 3;
             if (MyMediaElement != null)
             {
                 if (MyMediaElement.CurrentState == MediaElementState.Paused || MyMediaElement.CurrentState == MediaElementState.Playing)
@@ -264,7 +264,7 @@ namespace MVVMVideoPlayer_Test
         public void SetVideo(object param)
         {
             _Rewinding = _Forwarding = false;
-            _InrementalValue = 3;
+            _IncrementalValue = 3;
             var fullPath = String.Format("{0}/{1}", GetBaseAddress(), (string)param);
             var aUri = new Uri(fullPath, UriKind.RelativeOrAbsolute);
             SelectedVideoProperty = aUri;
@@ -296,7 +296,7 @@ namespace MVVMVideoPlayer_Test
             if (MyMediaElement != null)
             {
                 _Rewinding = _Forwarding = false;
-                _InrementalValue = 3;
+                _IncrementalValue = 3;
                 Content content = Application.Current.Host.Content;
                 content.IsFullScreen = true;
                 // The VideoBrush paints the same MediaElement onto the full-screen grid, so
@@ -354,12 +354,12 @@ namespace MVVMVideoPlayer_Test
         {
             if (_Forwarding)
             {
-                _InrementalValue = 3;
+                _IncrementalValue = 3;
             }
             _Rewinding = true;
             _Forwarding = false;
             MyMediaElement.Pause();
-            _InrementalValue += 1;
+            _IncrementalValue += 1;
             if (!progressTimer.IsEnabled)
             {
                 progressTimer.Start();
@@ -391,13 +391,13 @@ namespace MVVMVideoPlayer_Test
         {
             if (_Rewinding)
             {
-                _InrementalValue = 3;
+                _IncrementalValue = 3;
             }
             _Rewinding = false;
             _Forwarding = true;
             // The element is paused so that only the timer's jumps move the position.
             MyMediaElement.Pause();
-            _InrementalValue += 1;
+            _IncrementalValue += 1;
             if (!progressTimer.IsEnabled)
             {
                 progressTimer.Start();
@@ -423,11 +423,11 @@ namespace MVVMVideoPlayer_Test
                 int newSeconds = (int)MyMediaElement.Position.TotalSeconds;
                 if (_Rewinding)
                 {
-                    newSeconds = (int)(newSeconds - _InrementalValue);
+                    newSeconds = (int)(newSeconds - _IncrementalValue);
                 }
                 if (_Forwarding)
                 {
-                    newSeconds = (int)(newSeconds + _InrementalValue);
+                    newSeconds = (int)(newSeconds + _IncrementalValue);
                 }
 
                 // The result can be negative or past the end. The next call to SetCurrentPosition
@@ -567,7 +567,7 @@ namespace MVVMVideoPlayer_Test
                 if (_MediaBufferingProperty)
                 {
                     _Rewinding = _Forwarding = false;
-                    _InrementalValue = 3;
+                    _IncrementalValue = 3;
                 }
             }
         }
